@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+public class InfoController : MonoBehaviour
+{
+    public Text totalCoins;
+    public Text maxDistance;
+
+    [Space]
+    public GameObject infoCanvasItems;
+
+    void OnEnable()
+    {
+        infoCanvasItems.SetActive(true);
+        StartCoroutine(ShowShopCoroutine());
+        MainController.i.HideDimm(1.5f, () => { });
+        
+    }
+
+    void OnDisable()
+    {
+        infoCanvasItems.SetActive(false);
+    }
+
+    IEnumerator ShowShopCoroutine()
+    {
+        totalCoins.text = PlayerController.Data.coins + string.Empty;
+        maxDistance.text = PlayerController.Data.maxScore + string.Empty;
+        yield return new WaitForSeconds(0.5f);
+    }
+}

@@ -143,6 +143,7 @@ public class PlayerController : MonoBehaviour
         else
             LanguageManager.Instance.ChangeLanguage("en");
 
+        Data.lang = langID;
         Save();
     }
 

@@ -106,7 +106,7 @@ public class AchievementsController : MonoBehaviour
 
     }
 
-    public void processAchievement(int value, AchievementType[] type)
+    public void processAchievement(int value, params AchievementType[] type)
     {
         for (int i = 0; i < type.Length; i++)
         {

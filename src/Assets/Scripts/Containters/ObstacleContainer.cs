@@ -140,7 +140,7 @@ public class ObstacleContainer : AbstractContainer {
     }
 
     public Collectable getCollectablePrefabFromType(Collectable.CollectableType type) {
-        if (type == Collectable.CollectableType.STAR) {
+        if (type == Collectable.CollectableType.COIN) {
             // We have one star prefabs
             return this.collectablePrefabs[0];
         }

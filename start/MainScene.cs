@@ -298,16 +298,16 @@ public static class MainScene
 
     private static void BuildPrefabs(Transform prefabs, GameWorldController world)
     {
-        var ground = Piece<Ground>("Ground", prefabs, -4.794f, 4, 2.6f);
+        var ground = Piece<Ground>("Ground", prefabs, -4.794f, 8, 2.6f);
         ground.normalGroundColliders = Node("Normal", ground.transform);
-        Box("GroundTop", ground.normalGroundColliders.transform, "Ground", 0, 0.994f, 4, 0.6f);
+        Box("GroundTop", ground.normalGroundColliders.transform, "Ground", 0, 0.994f, 8, 0.6f);
         ground.damagedGroundColliders = Node("Damaged", ground.transform);
         ground.damagedGroundColliders.SetActive(false);
-        Box("GroundLeft", ground.damagedGroundColliders.transform, "Ground", -1.6f, 0.994f, 0.8f, 0.6f);
-        Box("GroundRight", ground.damagedGroundColliders.transform, "Ground", 1.6f, 0.994f, 0.8f, 0.6f);
-        Box("Hole", ground.damagedGroundColliders.transform, "Crash_Hole", 0, 0.394f, 4, 0.6f);
+        Box("GroundLeft", ground.damagedGroundColliders.transform, "Ground", -2.6f, 0.994f, 2.8f, 0.6f);
+        Box("GroundRight", ground.damagedGroundColliders.transform, "Ground", 2.6f, 0.994f, 2.8f, 0.6f);
+        Box("Hole", ground.damagedGroundColliders.transform, "Crash_Hole", 0, 0.394f, 8, 0.6f);
         world.groundContainer.normalGround = ground.GetComponent<SpriteRenderer>().sprite;
-        world.groundContainer.damagedGround = Art(400, 260);
+        world.groundContainer.damagedGround = Art(800, 260);
 
         var wall = Piece<Wall>("Wall", prefabs, 1.18f, 4, 6);
         world.wallContainer.normal = wall.GetComponent<SpriteRenderer>().sprite;
@@ -396,9 +396,9 @@ public static class MainScene
         Register("Prefabs/Box", box.gameObject);
         Register("Prefabs/Log", log.gameObject);
         Register("Prefabs/Decor", decor.gameObject);
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < 10; i++)
         {
-            defaults.Add(new DefaultScene.DefaultEntry(world.groundContainer.transform, "Prefabs/Ground", new Vector3(-8.9f + i * 4, -4.794f, 0)));
+            defaults.Add(new DefaultScene.DefaultEntry(world.groundContainer.transform, "Prefabs/Ground", new Vector3(-8.9f + i * 8, -4.794f, 0)));
         }
         for (int i = 0; i < 6; i++)
         {

@@ -120,7 +120,7 @@ namespace UnityEngine
 
         internal static bool IsSerialized(FieldInfo field)
         {
-            return !field.IsStatic && (field.Attributes & FieldAttributes.NotSerialized) == 0 && !field.IsInitOnly
+            return !field.IsStatic && !field.IsDefined(typeof(NonSerializedAttribute), false) && !field.IsInitOnly
                 && (field.IsPublic || field.IsDefined(typeof(SerializeField)))
                 && !typeof(Delegate).IsAssignableFrom(field.FieldType);
         }

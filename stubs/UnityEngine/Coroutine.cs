@@ -48,11 +48,16 @@ namespace UnityEngine
         internal void Step()
         {
             if (done || owner.destroyed) return;
-            if (!routine.MoveNext())
+            try
             {
-                done = true;
-                return;
+                done = !routine.MoveNext();
             }
+            catch (System.Exception e)
+            {
+                System.Console.Error.WriteLine(e);
+                done = true;
+            }
+            if (done) return;
             waiting = routine.Current;
             waitFrame = Time.frameCount;
             if (waiting is WaitForSeconds wait) resumeAt = Time.elapsed + wait.seconds - 1e-6;

@@ -93,6 +93,8 @@ namespace UnityEngine
             Physics2D.Clear();
             Input.EndFrame();
             Application.hasQuit = false;
+            Time.frameCount = 0;
+            Time.elapsed = 0;
         }
 
         private static List<MonoBehaviour> ActiveBehaviours()

@@ -288,9 +288,9 @@ public static class MainScene
         BuildPrefabs(prefabs, world);
 
         main.characterController = BuildCharacter(node.transform);
-        var shadow = Node("Shadow", node.transform).AddComponent<ShadowDimmer>();
-        shadow.shadowTracker = main.characterController.transform;
-        shadow.shadows = new[] { Node("CharacterShadow", shadow.transform, -5.97f, GroundTop).AddComponent<SpriteRenderer>() };
+        var shadow = main.characterController.gameObject.AddComponent<ShadowDimmer>();
+        shadow.shadowTracker = shadow.transform;
+        shadow.shadows = new[] { Node("CharacterShadow", node.transform, -5.97f, GroundTop).AddComponent<SpriteRenderer>() };
 
         BuildGameCanvas(canvas, world, main);
         return world;
@@ -305,7 +305,7 @@ public static class MainScene
         ground.damagedGroundColliders.SetActive(false);
         Box("GroundLeft", ground.damagedGroundColliders.transform, "Ground", -2.6f, 0.994f, 2.8f, 0.6f);
         Box("GroundRight", ground.damagedGroundColliders.transform, "Ground", 2.6f, 0.994f, 2.8f, 0.6f);
-        Box("Hole", ground.damagedGroundColliders.transform, "Crash_Hole", 0, 0.394f, 8, 0.6f);
+        Box("Hole", ground.damagedGroundColliders.transform, "Crash_Hole", 0, 0.594f, 8, 0.6f);
         world.groundContainer.normalGround = ground.GetComponent<SpriteRenderer>().sprite;
         world.groundContainer.damagedGround = Art(800, 260);
 

@@ -107,12 +107,11 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            var colliders = Player.objects.Where(o => o.activeInHierarchy)
-                .SelectMany(o => o.components.OfType<BoxCollider2D>())
-                .Where(c => c.enabled).ToList();
+            var active = Player.objects.Where(o => o.activeInHierarchy).ToList();
+            var colliders = active.SelectMany(o => o.components.OfType<BoxCollider2D>()).Where(c => c.enabled).ToList();
             var bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
             var statics = colliders.Where(c => bodies[c] == null && !c.isTrigger).ToList();
-            foreach (var body in bodies.Values.Where(b => b != null).Distinct())
+            foreach (var body in active.SelectMany(o => o.components.OfType<Rigidbody2D>()))
             {
                 if (body.isKinematic || body.sleeping) continue;
                 var own = colliders.Where(c => !c.isTrigger && ReferenceEquals(bodies[c], body)).ToList();

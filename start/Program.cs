@@ -19,6 +19,7 @@ public static class Program
         {
             foreach (var output in Execute(scene, line.Trim())) Console.WriteLine(output);
         }
+        Player.Clear();
     }
 
     public static IEnumerable<string> Execute(GameObject scene, string line)

@@ -73,6 +73,8 @@ public class JobTests : GameTest
         StartRun();
         Calm();
         Data.achievementsLevel = 4;
+        Place(Box, 5);
+        Wait(0.2f);
         Key("W");
         Wait(0.2f);
         Assert.False(Character.isOnTheGround);
@@ -88,13 +90,18 @@ public class JobTests : GameTest
         Assert.Equal(1, Data.achievements[17].value);
 
         Data.achievementsLevel = 7;
+        Place(World.obstacleContainer.obstaclePrefabs[3], 5);
+        Wait(0.2f);
         Key("DownArrow");
         Assert.True(Character.isSliding);
         Assert.False(Character.boxColliders[2].enabled);
         Assert.Equal(1, Data.achievements[19].value);
-        Wait(1.2f);
+        Wait(0.4f);
+        Assert.True(Character.isInSlideLock);
+        Wait(2);
         Assert.False(Character.isSliding);
         Assert.True(Character.boxColliders[2].enabled);
+        Assert.Equal(2, World.LIVES);
 
         Key("K");
         Assert.True(Character.swordAnimation.gameObject.activeSelf);

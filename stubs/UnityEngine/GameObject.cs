@@ -13,10 +13,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components) : this(name, components.Contains(typeof(RectTransform)))
         {
             foreach (var type in components)

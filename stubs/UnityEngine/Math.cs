@@ -15,11 +15,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0, 0); }
-        }
-
         public static Vector2 one
         {
             get { return new Vector2(1, 1); }
@@ -76,11 +71,6 @@ namespace UnityEngine
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
 
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y) + (a.z - b.z) * (a.z - b.z));
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
@@ -127,10 +117,6 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
-        }
-
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
-        {
         }
 
         public float xMin { get { return x; } }

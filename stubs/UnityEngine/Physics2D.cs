@@ -49,7 +49,7 @@ namespace UnityEngine
 
         internal virtual Rect WorldBox()
         {
-            return new Rect(transform.position, Vector2.zero);
+            return default(Rect);
         }
     }
 

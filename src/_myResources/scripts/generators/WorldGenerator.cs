@@ -368,7 +368,7 @@ public class WorldGenerator : MonoBehaviour {
 
 	private Movable getPowerUp(AbstractContainer container){
 		int randomIndex = Random.Range (0, 100);
-		if (randomIndex < 30 && !MainController.i.characterController.isImmortal && lastPowerUp>30) {
+		if (randomIndex < 30 && !MainController.i.characterController.isImmortal && lastPowerUp>=30) {
 			if(MainController.i.characterController.isImmortal){
 				return getPowerUp(container);
 			}

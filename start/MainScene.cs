@@ -340,16 +340,16 @@ public static class MainScene
         barrier.type = Obstacle.ObstacleType.SLIDE_AND_JUMP;
         barrier.colliders = new[] { Box("Bump", barrier.transform, "Crash_Bump", 0, 0, 1, 0.5f) };
 
-        var enemy = Node("Enemy", prefabs, 0, GroundTop + 0.75f);
+        var enemy = Node("Enemy", prefabs, 0, GroundTop);
         enemy.tag = "Enemy";
-        enemy.AddComponent<MeshRenderer>().bounds = new Bounds(Vector3.zero, new Vector3(0.8f, 1.5f, 0));
+        enemy.AddComponent<MeshRenderer>().bounds = new Bounds(new Vector3(0, 0.91f, 0), new Vector3(0.8f, 1.82f, 0));
         var body = enemy.AddComponent<Rigidbody2D>();
         body.gravityScale = 2.5f;
         body.mass = 100;
         enemy.AddComponent<SkeletonAnimation>();
         var enemyObstacle = enemy.AddComponent<Enemy>();
         enemyObstacle.type = Obstacle.ObstacleType.ENEMY;
-        enemyObstacle.colliders = new[] { Box("Body", enemy.transform, "Enemy", 0, 0, 0.8f, 1.5f), Box("Hit", enemy.transform, "Enemy", 0, 0, 0.6f, 1.3f, true) };
+        enemyObstacle.colliders = new[] { Box("Body", enemy.transform, "Enemy", 0, 0.75f, 0.8f, 1.5f), Box("Hit", enemy.transform, "Enemy", 0, 0.65f, 0.6f, 1.3f, true) };
         enemyObstacle.bloodParticles = Node("Blood", enemy.transform).AddComponent<ParticleSystem>();
 
         var obstacles = world.obstacleContainer;
@@ -405,8 +405,11 @@ public static class MainScene
             defaults.Add(new DefaultScene.DefaultEntry(world.wallContainer.transform, "Prefabs/Wall", new Vector3(-8.9f + i * 4, 1.18f, 0)));
         }
         defaults.Add(new DefaultScene.DefaultEntry(world.decorContainer.transform, "Prefabs/Decor", new Vector3(4, 0.5f, 0)));
-        defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Log", new Vector3(16, GroundTop + 0.225f, 0)));
-        defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Box", new Vector3(30, GroundTop + 0.5f, 0)));
+        for (int i = 0; i < 2; i++)
+        {
+            defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Log", new Vector3(16 + i * 28, GroundTop + 0.225f, 0)));
+            defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Box", new Vector3(30 + i * 28, GroundTop + 0.5f, 0)));
+        }
         foreach (var entry in defaults)
         {
             var copy = UnityEngine.Object.Instantiate(Resources.Load(entry.prefab), entry.parent) as GameObject;

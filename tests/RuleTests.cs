@@ -264,11 +264,11 @@ public class RuleTests : GameTest
         foreach (var box in Character.boxColliders) box.gameObject.SetActive(false);
         Character.rigidBody.isKinematic = true;
         var obstacles = World.obstacleContainer.movables;
-        var obstacle = obstacles.OfType<Obstacle>().First();
-        Wait(4);
-        Assert.True(obstacle == null);
-        Assert.DoesNotContain(obstacles, m => ReferenceEquals(m, obstacle));
-        Assert.Contains(obstacles, m => m is Obstacle && m.getLeftBoundPosition() > MainController.CAMERA_W);
+        var defaults = obstacles.ToList();
+        Wait(5);
+        Assert.True(defaults[0] == null);
+        Assert.DoesNotContain(obstacles, m => ReferenceEquals(m, defaults[0]));
+        Assert.Contains(obstacles, m => m is Obstacle && !defaults.Contains(m) && m.getLeftBoundPosition() > MainController.CAMERA_W);
         var coin = obstacles.OfType<Collectable>().OrderBy(c => c.t.localPosition.x).First();
         Wait((coin.t.localPosition.x + MainController.CAMERA_W + 2) / World.SPEED);
         Assert.True(coin == null);

@@ -41,7 +41,8 @@ public static class Program
                 Player.Frame();
                 break;
             case "wait":
-                Player.Run(float.Parse(argument, CultureInfo.InvariantCulture));
+                if (!float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds)) return new[] { "no time " + argument };
+                Player.Run(seconds);
                 break;
             case "focus":
                 Player.Send("OnApplicationFocus", false);

@@ -396,6 +396,7 @@ public static class MainScene
         Register("Prefabs/Box", box.gameObject);
         Register("Prefabs/Log", log.gameObject);
         Register("Prefabs/Decor", decor.gameObject);
+        Register("Prefabs/Coin", obstacles.collectablePrefabs[0].gameObject);
         for (int i = 0; i < 10; i++)
         {
             defaults.Add(new DefaultScene.DefaultEntry(world.groundContainer.transform, "Prefabs/Ground", new Vector3(-8.9f + i * 8, -4.794f, 0)));
@@ -405,6 +406,10 @@ public static class MainScene
             defaults.Add(new DefaultScene.DefaultEntry(world.wallContainer.transform, "Prefabs/Wall", new Vector3(-8.9f + i * 4, 1.18f, 0)));
         }
         defaults.Add(new DefaultScene.DefaultEntry(world.decorContainer.transform, "Prefabs/Decor", new Vector3(4, 0.5f, 0)));
+        for (int i = 0; i < 8; i++)
+        {
+            defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Coin", new Vector3(6 + i * 1.35f + (i / 4) * 14, GroundTop + 1, 0)));
+        }
         for (int i = 0; i < 2; i++)
         {
             defaults.Add(new DefaultScene.DefaultEntry(world.obstacleContainer.transform, "Prefabs/Log", new Vector3(16 + i * 28, GroundTop + 0.225f, 0)));

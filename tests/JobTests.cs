@@ -244,6 +244,7 @@ public class JobTests : GameTest
         Assert.Equal(7, Data.coins);
         Wait(3);
         Assert.True(Distance > 0);
+        Calm();
         World.reloadCoinsCollected(5);
         Crash();
         Wait(4);

@@ -280,7 +280,14 @@ public class JobTests : GameTest
     [Fact]
     public void AchievementsShowProgressAndPayTheirReward()
     {
+        var badge = MainController.i.menuWorldController.newAchievementImage;
+        Assert.Equal(0, badge.localScale.x);
         AchievementsController.i.processAchievement(100, AchievementsController.AchievementType.DISTANCE);
+        Click("Achievements");
+        Wait(2);
+        Click("AchievementsBack");
+        Wait(2.5f);
+        Assert.Equal(1, badge.localScale.x);
         Click("Achievements");
         Wait(2);
         var titles = Texts("Achievement");
@@ -295,19 +302,9 @@ public class JobTests : GameTest
         Assert.Equal("50", Text("AchievementsCoins"));
         Assert.Equal("Claim is not interactable", Program.Click(scene, "Claim"));
         Assert.True(Data.achievements[0].claimed);
-    }
-
-    [Fact]
-    public void TheMenuBadgeShowsAnUnclaimedAchievement()
-    {
-        var badge = MainController.i.menuWorldController.newAchievementImage;
-        Assert.Equal(0, badge.localScale.x);
-        AchievementsController.i.processAchievement(50, AchievementsController.AchievementType.COINS);
-        Click("Info");
-        Wait(2);
-        Click("InfoBack");
+        Click("AchievementsBack");
         Wait(2.5f);
-        Assert.Equal(1, badge.localScale.x);
+        Assert.Equal(0, badge.localScale.x);
     }
 
     [Fact]

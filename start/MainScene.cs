@@ -391,12 +391,12 @@ public static class MainScene
         world.decorContainer.decorPrefabs = new[] { decor };
 
         var defaults = world.defaultScene.defaultList;
-        Register("Prefabs/Ground", ground.gameObject);
-        Register("Prefabs/Wall", wall.gameObject);
-        Register("Prefabs/Box", box.gameObject);
-        Register("Prefabs/Log", log.gameObject);
-        Register("Prefabs/Decor", decor.gameObject);
-        Register("Prefabs/Coin", obstacles.collectablePrefabs[0].gameObject);
+        Resources.Register("Prefabs/Ground", ground.gameObject);
+        Resources.Register("Prefabs/Wall", wall.gameObject);
+        Resources.Register("Prefabs/Box", box.gameObject);
+        Resources.Register("Prefabs/Log", log.gameObject);
+        Resources.Register("Prefabs/Decor", decor.gameObject);
+        Resources.Register("Prefabs/Coin", obstacles.collectablePrefabs[0].gameObject);
         for (int i = 0; i < 10; i++)
         {
             defaults.Add(new DefaultScene.DefaultEntry(world.groundContainer.transform, "Prefabs/Ground", new Vector3(-8.9f + i * 8, -4.794f, 0)));
@@ -420,11 +420,6 @@ public static class MainScene
             var copy = UnityEngine.Object.Instantiate(Resources.Load(entry.prefab), entry.parent) as GameObject;
             copy.transform.localPosition = entry.localPosition;
         }
-    }
-
-    private static void Register(string path, GameObject prefab)
-    {
-        Resources.Register(path, prefab);
     }
 
     private static Collectable CollectablePiece(string tag, Transform prefabs, Collectable.CollectableType type, float size)

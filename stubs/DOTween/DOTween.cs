@@ -21,7 +21,6 @@ namespace DG.Tweening
         internal float duration;
         internal float delay;
         internal float elapsed;
-        internal Ease ease;
         internal Func<Action<float>> begin;
         internal Action<float> apply;
         internal TweenCallback onComplete;
@@ -92,7 +91,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T tween, Ease ease) where T : Tween
         {
-            tween.ease = ease;
             return tween;
         }
     }

@@ -68,7 +68,6 @@ namespace UnityEngine
             if (done) return false;
             if (waiting is WaitForEndOfFrame) return false;
             if (waiting is WaitForSeconds) return Time.elapsed >= resumeAt;
-            if (waiting is Coroutine inner) return inner.done;
             return Time.frameCount > waitFrame;
         }
 

@@ -46,18 +46,13 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        internal virtual Rect WorldBox()
-        {
-            return default(Rect);
-        }
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
 
-        internal override Rect WorldBox()
+        internal Rect WorldBox()
         {
             Vector3 scale = transform.lossyScale;
             Vector3 center = transform.position + Vector3.Scale(scale, offset);

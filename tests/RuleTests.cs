@@ -212,7 +212,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TheGeneratorRaisesTheSpeedOncePerTierAndMakesHolesOnlyWhereNothingStands()
+    public void TheGeneratorRaisesTheSpeedOncePerTierPlacesNoPowerUpThatCannotBeHadAndMakesHolesOnlyWhereNothingStands()
     {
         StartRun();
         Calm();
@@ -224,6 +224,14 @@ public class RuleTests : GameTest
         generator.notifyGenerator(31f);
         Wait(1.5f);
         Assert.Equal(speed, World.SPEED);
+
+        var prefabs = World.obstacleContainer.collectablePrefabs;
+        Place(prefabs[3], 2);
+        Place(prefabs[1], 2.5f);
+        Wait(1);
+        generator.notifyGenerator(World.raisedGroundContainer);
+        Assert.True(World.raisedGroundContainer.isThereRaisedGround());
+        Assert.All(World.obstacleContainer.movables.OfType<Collectable>(), c => Assert.Equal(Collectable.CollectableType.COIN, c.type));
 
         World.StopMoving();
         var ground = World.groundContainer;

@@ -360,6 +360,9 @@ public class WorldGenerator : MonoBehaviour {
 
 	private bool canGetPowerUp(bool raisedGround = false){
 		bool randomSelection = (raisedGround) ? true : randomChance (1);
+		if ((MainController.i.characterController.isImmortal || lastPowerUp < 30) && (MainController.i.characterController.isDoubleCoins || (lastPowerUp >= 30 && lastPowerUp <= 70)) && PlayerController.Data.livesUpgradeLevel + 1 == MainController.i.gameWorldController.LIVES) {
+			return false;
+		}
 		if (containers.TOTAL_DISTANCE > minDistanceBetweenPowerUP_M + lastPowerUpPosition_M || randomSelection) {
 			return true;
 		}

@@ -217,6 +217,15 @@ public class JobTests : GameTest
         int distance = Distance;
         Wait(1);
         Assert.True(Distance > distance);
+
+        Data.coins = 100;
+        Place(World.obstacleContainer.obstaclePrefabs[1], 3);
+        Wait(45);
+        Assert.True(Character.isDead);
+        Click("ContinueYes");
+        Wait(4);
+        Assert.False(Character.isDead);
+        Assert.Equal(-2.95f, Character.transform.position.y, 1);
         Crash();
         Assert.True(World.resultDialog.dialogVisible);
     }

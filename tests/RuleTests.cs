@@ -96,7 +96,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void ATripOrAFallEndsTheLastLife()
+    public void ATripOrAFallEndsTheLastLifeAndAContinueAfterAFallLandsOnTheGround()
     {
         StartRun();
         Calm();
@@ -112,10 +112,15 @@ public class RuleTests : GameTest
         var ground = World.groundContainer.movables.Select(g => (Ground)g).OrderBy(g => g.t.position.x).ToList();
         var hole = ground.First(g => g.getLeftBoundPosition() > Character.transform.position.x + 1);
         hole.setState(GroundContainer.GroundState.DAMAGED, World.groundContainer);
-        Wait(2);
+        Data.coins = 50;
+        Wait(4);
         Assert.True(Character.isDead);
         Assert.Equal(0, World.LIVES);
         Assert.True(Character.transform.position.y < -3);
+        Click("ContinueYes");
+        Wait(4);
+        Assert.False(Character.isDead);
+        Assert.Equal(-2.95f, Character.transform.position.y, 1);
     }
 
     [Fact]

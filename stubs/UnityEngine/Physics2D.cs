@@ -1,4 +1,4 @@
-// Stands in for Unity's 2D physics here, plainly: falling bodies, boxes resting on static boxes,
+// Stands in for Unity's 2D physics here, plainly: falling bodies, boxes landing and resting (no sliding) on static boxes,
 // and trigger / collision enter messages for boxes that start to overlap.
 using System.Collections.Generic;
 using System.Linq;
@@ -120,7 +120,7 @@ namespace UnityEngine
                     foreach (var ground in statics)
                     {
                         Rect top = ground.WorldBox();
-                        if (body.velocity.y <= 0 && bottoms[i] >= top.yMax - 0.05f && Overlap(box, top, 0))
+                        if (body.velocity.y <= 0 && bottoms[i] >= top.yMax - 0.05f && box.yMin < top.yMax && box.xMin < top.xMax && box.xMax > top.xMin)
                         {
                             lift = Mathf.Max(lift, top.yMax - box.yMin);
                         }
@@ -129,7 +129,7 @@ namespace UnityEngine
                 if (lift > 0)
                 {
                     body.transform.position += new Vector3(0, lift, 0);
-                    body.velocity = new Vector2(body.velocity.x, 0);
+                    body.velocity = new Vector2(0, 0);
                 }
             }
 

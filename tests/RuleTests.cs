@@ -10,7 +10,7 @@ using Type = AchievementsController.AchievementType;
 public class RuleTests : GameTest
 {
     [Fact]
-    public void AchievementsCountPerRunWithinTheirTimeAndUnlockTheNextLevel()
+    public void AchievementsCountPerRunWithinTheirTimeAndUnlockTheNextLevelAndARunWithAPowerUpIsNoRunWithoutOne()
     {
         var achievements = AchievementsController.i;
         Data.runID = 1;
@@ -33,6 +33,19 @@ public class RuleTests : GameTest
         Assert.Equal(0, Data.achievements[9].value);
         achievements.processAchievement(1, Type.TRIP, 5);
         Assert.True(Data.achievements[9].achieved);
+
+        Data.achievementsLevel = 8;
+        StartRun();
+        Calm();
+        Place(World.obstacleContainer.collectablePrefabs[3], 2);
+        Wait(1);
+        Crash();
+        Assert.Equal(0, Data.achievements[22].value);
+        Click("Again");
+        Wait(4);
+        Calm();
+        Crash();
+        Assert.Equal(Distance, Data.achievements[22].value);
     }
 
     [Fact]

@@ -199,6 +199,7 @@ public class CharacterController : MonoBehaviour
 			SoundManager.i.playCharacterSound (SoundManager.CharacterSound.POWER_UP);
 
 			AchievementsController.i.processAchievement (1, AchievementsController.AchievementType.USE_BONUS, -1);
+			MainController.i.gameWorldController.usedBonus = true;
 		}
 
 		if (trigger.tag == "Life") {
@@ -216,6 +217,7 @@ public class CharacterController : MonoBehaviour
 			SoundManager.i.playCharacterSound (SoundManager.CharacterSound.POWER_UP);
 
 			AchievementsController.i.processAchievement (1, new AchievementsController.AchievementType[]{AchievementsController.AchievementType.LIVES, AchievementsController.AchievementType.USE_BONUS});
+			MainController.i.gameWorldController.usedBonus = true;
 		}
 
 		if (trigger.tag == "DoubleCoin") {
@@ -231,6 +233,7 @@ public class CharacterController : MonoBehaviour
 			SoundManager.i.playCharacterSound (SoundManager.CharacterSound.POWER_UP);
 
 			AchievementsController.i.processAchievement (1, AchievementsController.AchievementType.USE_BONUS, -1);
+			MainController.i.gameWorldController.usedBonus = true;
 
 			StartCoroutine (startPowerUpCoroutine (0));
 		}

@@ -23,7 +23,7 @@ public static class MainScene
         var camera = Node("Main Camera", scene.transform);
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        camera.AddComponent<CameraAutoResize>();
+        camera.AddComponent<CameraAutoResize>().ENABLED = true;
 
         Node("Player", scene.transform).AddComponent<PlayerController>();
         Node("Achievements", scene.transform).AddComponent<AchievementsController>();

@@ -135,6 +135,25 @@ public class JobTests : GameTest
         Wait(3.5f);
         Assert.False(Character.isImmortal);
         Assert.False(Character.isDoubleCoins);
+
+        Place(prefabs[1], 2);
+        Wait(3);
+        Place(prefabs[1], 2);
+        Wait(2);
+        Assert.True(Character.isImmortal);
+        Assert.True(World.imortalityBarHolder.activeSelf);
+
+        Place(prefabs[3], 2);
+        Wait(1);
+        Click("Pause");
+        Wait(0.5f);
+        Click("PauseMenu");
+        Wait(2);
+        StartRun();
+        Calm();
+        Place(prefabs[0], 2);
+        Wait(1);
+        Assert.Equal("1", Text("Coins"));
     }
 
     [Fact]
@@ -403,6 +422,9 @@ public class JobTests : GameTest
             Launch();
             Assert.Equal(5 * 1.7777778f / (1440f / 1080f), Camera.main.orthographicSize, 3);
             Assert.Equal(Camera.main.orthographicSize, MainController.CAMERA_H);
+            var unresized = new GameObject("Unresized").AddComponent<Camera>();
+            unresized.gameObject.AddComponent<CameraAutoResize>();
+            Assert.Equal(5, unresized.orthographicSize);
         }
         finally
         {

@@ -202,6 +202,12 @@ public class RuleTests : GameTest
         Assert.Equal(0, Data.coins);
         Assert.True(Data.firstStart);
         Assert.Equal(30, Data.achievements.Count);
+
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "save.gd"), "not a save");
+        PlayerController.Data = null;
+        Launch();
+        Assert.Equal(0, Data.coins);
+        Assert.True(PlayerController.Load());
     }
 
     [Fact]
@@ -236,7 +242,7 @@ public class RuleTests : GameTest
         Calm();
         var generator = World.worldGenerator;
         generator.notifyGenerator(31f);
-        Wait(1.5f);
+        Wait(2.5f);
         Assert.True(World.SPEED >= 9);
         float speed = World.SPEED;
         generator.notifyGenerator(31f);

@@ -148,6 +148,11 @@ namespace UnityEngine
         {
             return Math.Max(a, b);
         }
+
+        public static float Min(float a, float b)
+        {
+            return Math.Min(a, b);
+        }
     }
 
     public static class Random

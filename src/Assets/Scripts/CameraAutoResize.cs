@@ -13,7 +13,7 @@ public class CameraAutoResize : MonoBehaviour {
 	
 	void Awake() {
         cam = GetComponent<Camera>();
-        if (enabled) {
+        if (ENABLED) {
 			cam.orthographicSize = (DefaultAspectRatio / ((float)Screen.width / (float)Screen.height)) * DefaultSize;		
 		}
 	}

@@ -74,6 +74,8 @@ public class CharacterController : MonoBehaviour
 	}
 
 	private Coroutine jumpAnimCoroutine;
+	private Coroutine immortalityCoroutine;
+	private Coroutine doubleCoinsCoroutine;
 
 	private void Update ()
 	{
@@ -101,6 +103,7 @@ public class CharacterController : MonoBehaviour
 		
 		isMoving = true;
 		isImmortal = false;
+		isDoubleCoins = false;
 		isDoubleJump = false;
 		isOnTheGround = true;
 		isInSlideLock = false;
@@ -145,7 +148,7 @@ public class CharacterController : MonoBehaviour
 
 	public void resumeCharacter(){
 		skeletonAnimation.state.GetCurrent (0).TimeScale = prePauseTimeScale;
-		rigidBody.mass = 50;
+		rigidBody.mass = 2;
 		rigidBody.WakeUp ();
 	}
 
@@ -194,7 +197,9 @@ public class CharacterController : MonoBehaviour
 			}));
 			trigger.gameObject.GetComponent<DOTweenAnimation> ().DOPlay ();
 
-			StartCoroutine (startPowerUpCoroutine (1));
+			if (immortalityCoroutine != null)
+				StopCoroutine (immortalityCoroutine);
+			immortalityCoroutine = StartCoroutine (startPowerUpCoroutine (1));
 
 			SoundManager.i.playCharacterSound (SoundManager.CharacterSound.POWER_UP);
 
@@ -235,7 +240,9 @@ public class CharacterController : MonoBehaviour
 			AchievementsController.i.processAchievement (1, AchievementsController.AchievementType.USE_BONUS, -1);
 			MainController.i.gameWorldController.usedBonus = true;
 
-			StartCoroutine (startPowerUpCoroutine (0));
+			if (doubleCoinsCoroutine != null)
+				StopCoroutine (doubleCoinsCoroutine);
+			doubleCoinsCoroutine = StartCoroutine (startPowerUpCoroutine (0));
 		}
 
 		if (trigger.tag == "Coin") {
@@ -280,7 +287,9 @@ public class CharacterController : MonoBehaviour
 				if(isImmortal || MainController.i.gameWorldController.LIVES > 0){
 
 					if (!isImmortal) {
-						StartCoroutine (startPowerUpCoroutine (2));
+						if (immortalityCoroutine != null)
+							StopCoroutine (immortalityCoroutine);
+						immortalityCoroutine = StartCoroutine (startPowerUpCoroutine (2));
 						SoundManager.i.playCharacterSound (SoundManager.CharacterSound.TAKE_DAMAGE);
 					}
 					
@@ -385,7 +394,9 @@ public class CharacterController : MonoBehaviour
 				if (!collision.gameObject.tag.StartsWith ("Crash_Hole")) {
 
 					if (!isImmortal) {
-						StartCoroutine (startPowerUpCoroutine (2));
+						if (immortalityCoroutine != null)
+							StopCoroutine (immortalityCoroutine);
+						immortalityCoroutine = StartCoroutine (startPowerUpCoroutine (2));
 						SoundManager.i.playCharacterSound (SoundManager.CharacterSound.TAKE_DAMAGE);
 					}
 				

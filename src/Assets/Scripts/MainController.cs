@@ -227,7 +227,7 @@ public class MainController : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if(menuWorldController.isActiveAndEnabled && Time.time >= (lastExitDialogTime + 0.2f))
             {

@@ -161,7 +161,15 @@ public class PlayerController : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/save.gd", FileMode.Open);
-            Data = (PlayerData)bf.Deserialize(file);
+            try
+            {
+                Data = (PlayerData)bf.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                file.Close();
+                return false;
+            }
             file.Close();
 
             return true;

@@ -274,6 +274,10 @@ public class GameDialog : MonoBehaviour
                 goldGained.localScale = new Vector3(1, 1, 1);
                 goldGainedVal.transform.Translate(new Vector3(0, 1600, 0));
                 goldGainedVal.transform.localScale = new Vector3(1, 1, 1);
+                totalGained.Translate(new Vector3(0, 1600, 0));
+                totalGained.localScale = new Vector3(1, 1, 1);
+                totalGainedVal.transform.Translate(new Vector3(0, 1600, 0));
+                totalGainedVal.transform.localScale = new Vector3(1, 1, 1);
                 stamp.transform.Translate(new Vector3(0, 1600, 0));
                 stamp.transform.localScale = new Vector3(1, 1, 1);
             }

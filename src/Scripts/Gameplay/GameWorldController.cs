@@ -362,11 +362,11 @@ public class GameWorldController : MonoBehaviour
         float oldSpeed = SPEED;
         float speedDiff = newSpeed - oldSpeed;
 
-        float deltaInc = (speedDiff / FPS);
+        float deltaInc = (speedDiff / (FPS * timeToIncrease));
 
         while (SPEED < oldSpeed + speedDiff)
         {
-            SPEED = SPEED + deltaInc;
+            SPEED = Mathf.Min(SPEED + deltaInc, oldSpeed + speedDiff);
 
             yield return new WaitForEndOfFrame();
         }

@@ -31,6 +31,7 @@ public class AchievementEntry : MonoBehaviour
         var achievement = PlayerController.Data.achievements[ID];
         if (achievement.claimed)
         {
+            claimBtn.interactable = false;
             claimBtn.transform.DOScale(0, .1f).OnComplete(() => {claimBtn.gameObject.SetActive(false);});
             reward.text = string.Empty;
             progress.text = "CLAIMED";

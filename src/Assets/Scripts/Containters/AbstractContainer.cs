@@ -42,7 +42,7 @@ public abstract class AbstractContainer : MonoBehaviour {
     /// <param name="movable">Obstacle to be moved (teleported) to the end</param>
     /// <param name="deltaX">Space between</param>
     public Movable pushRightAfterLastMovable(Movable movable, float  deltaX = 0) {
-        movable.transform.localPosition =  new Vector3(lastMovable.getRightBoundPosition() + lastMovable.getObjectWidth() / 2 + deltaX, movable.prefabPosition.y, movable.prefabPosition.z);
+        movable.transform.localPosition =  new Vector3(lastMovable.getRightBoundPosition() + movable.getObjectWidth() / 2 + deltaX, movable.prefabPosition.y, movable.prefabPosition.z);
         lastMovable = movable;
         return movable;
     }
@@ -110,7 +110,7 @@ public abstract class AbstractContainer : MonoBehaviour {
         movables.Add(movable);
         movable.transform.localPosition = new Vector3(xPosition, movable.prefabPosition.y, movable.prefabPosition.z);
         if (doNotAssignLastMovable == false) {
-            if (lastMovable == null || xPosition < lastMovable.t.localPosition.x) { // if there is no last movable or new movable is placed before last movable
+            if (lastMovable == null || xPosition > lastMovable.t.localPosition.x) { // if there is no last movable or new movable is placed after last movable
                 lastMovable = movable;
             }
         }
@@ -126,7 +126,7 @@ public abstract class AbstractContainer : MonoBehaviour {
     /// <param name="deltaY">Space above parent movable</param>
     public Movable addAboveLastRelative(Movable movable, float deltaY) {
         if (lastMovable == null || lastMovable.getRightBoundPosition() <= -MainController.CAMERA_W) {
-            addAfterRightScreenEdge(movable, deltaY);
+            addAfterRightScreenEdge(movable, 0);
         } else {
             if (lastMovable is Obstacle) {
                 ((Obstacle)lastMovable).attachedMovable = movable;
@@ -201,7 +201,7 @@ public abstract class AbstractContainer : MonoBehaviour {
             return null;
         } else {
             Debug.Log("Last movable null - return last in list" + this.GetType().Name);
-            return movables[movables.Count - 1];
+            return movables[0];
         }
     }
 

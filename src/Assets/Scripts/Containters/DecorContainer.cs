@@ -15,7 +15,7 @@ public class DecorContainer : AbstractContainer {
     protected override void DoIfOutOfScreen(Movable movable) {
         base.DoIfOutOfScreen(movable);
         Destroy(movable.gameObject);
-        this.movables.RemoveAt(0);
+        this.movables.Remove(movable);
     }
 
     protected override void DoRightAfterMove() {
@@ -25,7 +25,7 @@ public class DecorContainer : AbstractContainer {
     public void clearInvisible() {
         for (int i=0;i<movables.Count;i++) {
             if (movables [i].getLeftBoundPosition () > MainController.CAMERA_W) {
-                Destroy (movables [i]);
+                DestroyImmediate (movables [i].gameObject);
             }
         }
         movables.RemoveAll (item => item == null);

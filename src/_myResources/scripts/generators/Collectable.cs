@@ -28,6 +28,6 @@ public class Collectable : Movable {
 
 	public override void enableColliders ()
 	{
-		boxcollider.enabled = false;
+		boxcollider.enabled = true;
 	}
 }

@@ -14,8 +14,8 @@ public class Foreground : Movable {
 
 	protected override void Awake(){
 		base.Awake ();
-		if (spriteRenderer == null) {
-			spriteRenderer.Add (t.GetChild (0).GetComponent<SpriteRenderer> ());
+		if (spriteRenderer [0] == null) {
+			spriteRenderer [0] = t.GetChild (0).GetComponent<SpriteRenderer> ();
 		}
 		if (type == ForegroundContainer.ForegroundType.MIDDLE) {
 			selectSubDecor ();

@@ -54,16 +54,16 @@ public abstract class Movable : MonoBehaviour
 	}
 	
 	public virtual float getBottomBoundPosition(){
-		return t.localPosition.y - getWorldSize().y/2;
+		return t.localPosition.y + centerYOffset - getWorldSize().y/2;
 	}
 	
 	public virtual float getTopBoundPosition(){
-		return t.localPosition.y + getWorldSize().y/2;
+		return t.localPosition.y + centerYOffset + getWorldSize().y/2;
 	}
 
 	void OnDrawGizmosSelected() {
 		Gizmos.color = new Color(1f, 0, 1f, 0.5f);
-		Gizmos.DrawCube(new Vector3(transform.position.x + centerXOffset,transform.localPosition.y + centerYOffset, transform.position.z), new Vector3(combinedSize.x,combinedSize.y, 1));
+		Gizmos.DrawCube(new Vector3(transform.position.x + centerXOffset,transform.position.y + centerYOffset, transform.position.z), new Vector3(combinedSize.x,combinedSize.y, 1));
 	}
 
 	public float[] calculateBounds(){

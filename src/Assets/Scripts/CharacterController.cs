@@ -678,7 +678,7 @@ public class CharacterController : MonoBehaviour
 			
 			isDoubleCoins = true;
 			
-			steps = 4 + PlayerController.Data.doubleCoinsUpgradeLevel * 2;
+			steps = GameConfig.powerUpDurationSec + PlayerController.Data.doubleCoinsUpgradeLevel * GameConfig.powerUpUpgradeIncSec;
 			steps = (int)(steps / Time.deltaTime);
 
 			prefferedWidth = MainController.i.gameWorldController.doubleCoinsBar.GetComponent<UnityEngine.UI.Image> ().preferredWidth;
@@ -704,7 +704,7 @@ public class CharacterController : MonoBehaviour
 
 			isImmortal = true;
 
-			steps = 4 + PlayerController.Data.immortalityUpgradeLevel * 2;
+			steps = GameConfig.powerUpDurationSec + PlayerController.Data.immortalityUpgradeLevel * GameConfig.powerUpUpgradeIncSec;
 			steps = (int)(steps / Time.deltaTime);
 
 			prefferedWidth = MainController.i.gameWorldController.imortalityBar.GetComponent<UnityEngine.UI.Image> ().preferredWidth;

@@ -83,11 +83,11 @@ public class AchievementsControllerView : MonoBehaviour
             {
                 if (firstUnclaimedLevel == -1)
                 {
-                    achievScrollRect.verticalNormalizedPosition = 1 - ((i - 1f) * 461f) / 4149f;
+                    achievScrollRect.verticalNormalizedPosition = 1 - ((i - 1f) * groupHeight) / 4149f;
                 }
                 else
                 {
-                    achievScrollRect.verticalNormalizedPosition = 1 - firstUnclaimedLevel * 461f / 4149f;
+                    achievScrollRect.verticalNormalizedPosition = 1 - firstUnclaimedLevel * groupHeight / 4149f;
                 }
                 Debug.Log("Scroll pos: " + achievScrollRect.verticalNormalizedPosition);
                 achievScrollContent.GetChild(i-1).GetChild(3).gameObject.SetActive(true);

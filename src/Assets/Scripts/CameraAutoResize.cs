@@ -14,7 +14,7 @@ public class CameraAutoResize : MonoBehaviour {
 	void Awake() {
         cam = GetComponent<Camera>();
         if (ENABLED) {
-			cam.orthographicSize = (DefaultAspectRatio / ((float)Screen.width / (float)Screen.height)) * DefaultSize;		
+			cam.orthographicSize = (DefaultAspectRatio / ((float)Screen.width / Screen.height)) * DefaultSize;		
 		}
 	}
 	

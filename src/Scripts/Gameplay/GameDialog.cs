@@ -200,7 +200,7 @@ public class GameDialog : MonoBehaviour
 
         int maxSteps = (int)(2.9f / Time.deltaTime);
 
-        float scoreDeltaInc = (float)MainController.i.gameWorldController.CURRENT_SCORE / (float)maxSteps;
+        float scoreDeltaInc = (float)MainController.i.gameWorldController.CURRENT_SCORE / maxSteps;
         float scoreVal = 0;
         if (scoreDeltaInc < 1)
         {

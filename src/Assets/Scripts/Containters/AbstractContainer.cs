@@ -67,7 +67,7 @@ public abstract class AbstractContainer : MonoBehaviour {
                 pusher = movables[i];
             }
         }
-        lastMovable.transform.position = new Vector3(pusher.getLeftBoundPosition() + -lastMovable.getObjectWidth() / 2, pusher.t.localPosition.y, this.getLastMovable().t.position.z);
+        lastMovable.transform.position = new Vector3(pusher.getLeftBoundPosition() - lastMovable.getObjectWidth() / 2, pusher.t.localPosition.y, this.getLastMovable().t.position.z);
 
         for (int i = 0; i < movables.Count; i++) {
             if (lastMovable.t.position.x < movables[i].t.position.x) {

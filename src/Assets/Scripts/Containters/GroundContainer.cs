@@ -21,7 +21,7 @@ public class GroundContainer : AbstractContainer {
 
     private void alignGround(bool resetState = false) {
         for (int i = 0; i < movables.Count; i++) {
-            movables[i].transform.localPosition = ((Vector2)(new Vector2(-MainController.CAMERA_W + (i * movables[i].GetComponent<Movable>().getWorldSize().x), -4.794f)));
+            movables[i].transform.localPosition = new Vector2(-MainController.CAMERA_W + (i * movables[i].GetComponent<Movable>().getWorldSize().x), -4.794f);
             ((Ground)movables[i]).resetToDefaultState(this);
         }
     }

@@ -28,7 +28,7 @@ public class WallContainer : AbstractContainer {
 
     private void alignWall() {
         for (int i = 0; i < movables.Count; i++) {
-            movables[i].transform.localPosition = ((Vector2)(new Vector2(-MainController.CAMERA_W + (i * movables[i].GetComponent<Movable>().getWorldSize().x), 1.18f)));
+            movables[i].transform.localPosition = new Vector2(-MainController.CAMERA_W + (i * movables[i].GetComponent<Movable>().getWorldSize().x), 1.18f);
             ((Wall)movables[i]).resetToDefaultState(this);
         }
     }

@@ -19,7 +19,7 @@ public class ShadowDimmer : MonoBehaviour {
 			if(shadows[i].transform.position.y < shadowTracker.position.y){
 			float distanceFromPlayer = Vector2.Distance(shadows[i].transform.position, shadowTracker.position);
 			if(distanceFromPlayer>=shadowThreshold){
-				float alpha = Mathf.Max(minAlpha, ((float)maxAlpha / shadowRange) * (shadowRange - (distanceFromPlayer - shadowThreshold)));
+				float alpha = Mathf.Max(minAlpha, (maxAlpha / shadowRange) * (shadowRange - (distanceFromPlayer - shadowThreshold)));
 				shadows[i].color = new Color(1f,1f,1f,alpha/255);
 			}
 			else{

@@ -73,7 +73,7 @@ public class WorldGenerator : MonoBehaviour {
 		}
 		
 		//periodically generate raised ground
-		if(positionOfTheLastRG_M + (float)minDistanceBetweenRG_M < distanceInMeters){
+		if(positionOfTheLastRG_M + minDistanceBetweenRG_M < distanceInMeters){
 			generateRaisedGround = true;
 		}
 
@@ -336,7 +336,7 @@ public class WorldGenerator : MonoBehaviour {
 			float coinsLength = coinLX - coinRX;
 
 			int howMany = (int)(coinsLength/1.35f);
-			float distaceBetweenCoins = coinsLength/(float)howMany;
+			float distaceBetweenCoins = coinsLength/howMany;
 
 			if(canGetPowerUp(false)){
 				//replace 1 coin with 2x coints or lif or immortality

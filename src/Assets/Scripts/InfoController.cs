@@ -13,7 +13,7 @@ public class InfoController : MonoBehaviour
     void OnEnable()
     {
         infoCanvasItems.SetActive(true);
-        StartCoroutine(ShowShopCoroutine());
+        StartCoroutine(ShowInfoCoroutine());
         MainController.i.HideDimm(1.5f, () => { });
         
     }
@@ -23,7 +23,7 @@ public class InfoController : MonoBehaviour
         infoCanvasItems.SetActive(false);
     }
 
-    IEnumerator ShowShopCoroutine()
+    IEnumerator ShowInfoCoroutine()
     {
         totalCoins.text = PlayerController.Data.coins + string.Empty;
         maxDistance.text = PlayerController.Data.maxScore + string.Empty;
